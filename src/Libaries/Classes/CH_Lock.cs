@@ -1,0 +1,20 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Crystal_Hunters.Classes
+{
+    internal enum GridPos
+    {
+        UpLeft, UpCenter, UpRight,
+        Left, Center, Right,
+        DownLeft, DownCenter, DownRight,
+    }
+    internal enum MoveState
+    {
+        MOVING, WAITING
+    }
+    internal enum MoveRequest
+    {
+        MOVE_LEFT, MOVE_RIGHT, MOVE_UP, MOVE_DOWN, NONE
+    }
+}
