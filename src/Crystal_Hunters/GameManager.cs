@@ -524,7 +524,7 @@ namespace Crystal_Hunters
             TileMaps = new List<TileMap>();
 
             currentLevel = levelToLoad;
-            XDocument xmlDoc = XDocument.Load( Game1.g_ContentDir + "\\Scripts\\TileMaps\\" + levelToLoad );
+            XDocument xmlDoc = XDocument.Load( ( Game1.g_ContentDir + "\\Scripts\\TileMaps\\" + levelToLoad ).Replace( '\\', '/' ) );
 
             NumCrystals = 0;
             DrawCrystals = 0;

@@ -388,7 +388,7 @@ namespace Crystal_Hunters
                         if (Int32.Parse(chapterNumber) > 4)
                             { chapterNumber = "_E" + (Int32.Parse(chapterNumber) - 4); }
 
-                        XDocument XMLfile = XDocument.Load(Game1.g_ContentDir+"Scripts\\Chapters\\Chapter" + chapterNumber + ".xml");
+                        XDocument XMLfile = XDocument.Load((Game1.g_ContentDir+"Scripts\\Chapters\\Chapter" + chapterNumber + ".xml").Replace('\\', '/'));
                         
                         //Load chapter name
                         chap.chapterName = XMLfile.Element("CHAPTER").Element("ChapterName").Value;
@@ -459,8 +459,8 @@ namespace Crystal_Hunters
             else //Load the default CHAPTERS
             {
                 int readCount = 0;
-                while (File.Exists(@"" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml"))
-                { readCount = LoadChapter(content, Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml", readCount); }
+                while (File.Exists((@"" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml").Replace('\\', '/')))
+                { readCount = LoadChapter(content, (Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml").Replace('\\', '/'), readCount); }
 
                 //Make sure the player can play in a normal game
                 GameManager.mainLevelManager.farthestChapter = 1;
@@ -469,10 +469,10 @@ namespace Crystal_Hunters
 
             //Last, load all active hard chapters because unlike the rest they don't have to be
             //Literally, unlocked in sequence to be loaded
-            for (int i = 1; File.Exists(@"" + "..\\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml"); )
+            for (int i = 1; File.Exists((@"" + "..\\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml").Replace('\\', '/')); )
             {
                 if (Chapters.Count < 4 + i)
-                { i = LoadChapter(content, @"..\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml", i); }
+                { i = LoadChapter(content, (@"..\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml").Replace('\\', '/'), i); }
                 else
                 { ++i; }
             }

@@ -9,12 +9,4 @@ namespace Crystal_Hunters.Classes
         Left, Center, Right,
         DownLeft, DownCenter, DownRight,
     }
-    internal enum MoveState
-    {
-        MOVING, WAITING
-    }
-    internal enum MoveRequest
-    {
-        MOVE_LEFT, MOVE_RIGHT, MOVE_UP, MOVE_DOWN, NONE
-    }
 }

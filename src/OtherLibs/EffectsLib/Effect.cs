@@ -36,12 +36,6 @@ namespace Crystal_Hunters
         Death_FinalFade,
         Death_End,
     }
-    internal enum FadeState
-    {
-        FadeOut,
-        Hold,
-        FadeIn,
-    }
     internal enum EnemySearchState
     {
         Idle,
@@ -56,26 +50,6 @@ namespace Crystal_Hunters
         EggWarn,
         Invisible,
         InvisibleWarn,
-    }
-    internal enum MenuState
-    {
-        PreGameHold,
-        SplashScreens,
-        TitleScreen,
-        HowToPlay,
-        Stats,
-        Options,
-        Prelude,
-        Prelude_Inquiry,
-        Credits,
-        Gallery,
-        MainMenu,
-        MainMenu_Extras,
-        LevelSelect,
-        Transition,
-        TransitionMainToLevel,
-        PauseMenu,
-        EndGameCredits,
     }
     internal enum GameState
     {
