@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Crystal_Hunters;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -38,31 +39,73 @@ namespace Crystal_Hunters.Tests
 
         void Record() { StartStates.Add(MenuManager.MenuState + "/" + GameManager.GameState); }
 
-        /// <summary>One frame of the game's own update with the key down now and up the frame before.</summary>
+        static Keys[] held = new Keys[0];
+
+        /// <summary>A key press: one frame of the game's own update with the keys down, then one with them up.</summary>
         internal static void Press(params Keys[] keys)
         {
-            InputHelper.OKS = new KeyboardState();
-            InputHelper.NKS = new KeyboardState(keys);
+            Keys[] before = held;
+            held = before.Concat(keys).ToArray();
             Update();
-            InputHelper.OKS = InputHelper.NKS;
-            InputHelper.NKS = new KeyboardState();
+            held = before;
+            Update();
         }
 
-        /// <summary>What Game1.Update does after reading the devices.</summary>
+        /// <summary>What Game1.Update does, with the keys held as InputHelper would read them.</summary>
         internal static void Update(int frames = 1)
         {
             for (int i = 0; i < frames; i++)
             {
+                InputHelper.OKS = InputHelper.NKS;
+                InputHelper.NKS = new KeyboardState(held);
                 GameManager.Update(Frame);
                 GameManager.ProcessTime(Frame);
                 Game1.audioManager.Update();
             }
         }
 
+        /// <summary>Starts a level as the level select does and runs its fade-in until it is played.</summary>
+        internal static void StartLevel(int chapter, int level)
+        {
+            GameManager.mainLevelManager.currentChapter = chapter;
+            GameManager.mainLevelManager.currentLevel = level;
+            GameManager.StartLevel(GameManager.mainLevelManager.GetCurrentLevel());
+            RunUntil(() => GameManager.GameState == GameState.Playing, 200);
+        }
+
+        /// <summary>Updates frame by frame, clearing Gramps' word bubbles with Enter, until the condition holds.</summary>
+        internal static bool RunUntil(Func<bool> done, int frames)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                if (GameHelper.LockCharacterInput && i % 2 == 0)
+                    Press(Keys.Enter);
+                else
+                    Update();
+            }
+            return done();
+        }
+
+        /// <summary>Holds a direction key, as a player does, until the player has walked that many tiles.</summary>
+        internal static bool Walk(Keys key, int tiles = 1)
+        {
+            Vector2 start = GameManager.Player1.Position;
+            held = new[] { key };
+            bool arrived = RunUntil(() =>
+            {
+                Vector2 moved = GameManager.Player1.Position - start;
+                return Math.Abs(moved.X) + Math.Abs(moved.Y) >= 32 * tiles || GameManager.GameState != GameState.Playing;
+            }, 60 * tiles + 200);
+            held = new Keys[0];
+            Update();
+            return arrived;
+        }
+
         public void Dispose()
         {
             Game.Dispose();
-            Directory.Delete(SaveRoot, true);
+            if (Directory.Exists(SaveRoot))
+                Directory.Delete(SaveRoot, true);
         }
     }
 
