@@ -67,6 +67,8 @@ namespace Crystal_Hunters.Tests
         /// <summary>Starts a level as the level select does and runs its fade-in until it is played.</summary>
         internal static void StartLevel(int chapter, int level)
         {
+            RunUntil(() => GameManager.GameState != GameState.PlayerDeath && GameManager.GameState != GameState.RestartLevel, 600);
+            GameManager.ObjectManager.ClearObjects();
             GameManager.mainLevelManager.currentChapter = chapter;
             GameManager.mainLevelManager.currentLevel = level;
             GameManager.StartLevel(GameManager.mainLevelManager.GetCurrentLevel());

@@ -1167,6 +1167,15 @@ namespace Crystal_Hunters
             // Banner
             SB.Draw(Game1.sprHowToPlayBanner, new Rectangle(400 - (Game1.sprHowToPlayBanner.Width / 2), 5, Game1.sprHowToPlayBanner.Width, Game1.sprHowToPlayBanner.Height), null, Color.White, 0f, Vector2.Zero, SpriteEffects.None, 1);
 
+            // Second screen: the objects and their animations
+            if (currentHelpScreen == 2)
+            {
+                SB.Draw(sprHowToPlay_2, Vector2.Zero, null, Color.White, 0, Vector2.Zero, 1f, SpriteEffects.None, .9f);
+                for (int i = 0; i < HelpAnims.Count; i++)
+                    HelpAnims[i].Draw(SB, HelpDestRects[i], Color.White, 0f, Vector2.Zero, SpriteEffects.None, 1);
+                return;
+            }
+
             // Commands
             SB.DrawString(Game1.fontWordBubble, "Movement:      Left Analog Stick", new Vector2(165, 240), Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 1);
             SB.DrawString(Game1.fontWordBubble, "   Shoot:      A/X", new Vector2(165, 265), Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 1);
