@@ -69,6 +69,7 @@ namespace Crystal_Hunters.Tests
         {
             RunUntil(() => GameManager.GameState != GameState.PlayerDeath && GameManager.GameState != GameState.RestartLevel, 600);
             GameManager.ObjectManager.ClearObjects();
+            StringEventManager.ResetBlurbs();
             GameManager.mainLevelManager.currentChapter = chapter;
             GameManager.mainLevelManager.currentLevel = level;
             GameManager.StartLevel(GameManager.mainLevelManager.GetCurrentLevel());
@@ -101,6 +102,31 @@ namespace Crystal_Hunters.Tests
             held = new Keys[0];
             Update();
             return arrived;
+        }
+
+        /// <summary>Walks a path such as "R R D", one tile a letter (U, D, L, R); false if a step could not be made.</summary>
+        internal static bool Walk(string path)
+        {
+            bool all = true;
+            foreach (string step in path.Split(' '))
+                all &= Walk(step == "U" ? Keys.Up : step == "D" ? Keys.Down : step == "L" ? Keys.Left : Keys.Right);
+            return all;
+        }
+
+        /// <summary>Holds keys down for a number of frames.</summary>
+        internal static void Hold(int frames, params Keys[] keys)
+        {
+            held = keys;
+            Update(frames);
+            held = new Keys[0];
+        }
+
+        internal static void InMenu(MenuState state)
+        {
+            GameManager.GameState = GameState.MainMenu;
+            MenuManager.MenuState = state;
+            MenuManager.DefaultSelection();
+            Update(90);
         }
 
         public void Dispose()

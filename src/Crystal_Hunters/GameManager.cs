@@ -294,7 +294,7 @@ namespace Crystal_Hunters
         {
             if ( crystalOverlay_Alpha.A > 0 )
             {
-                int a = CrystalsSpent;
+                int a = 0;
                 int b = DrawCrystals;
 
                 Color tempColor;
@@ -343,6 +343,9 @@ namespace Crystal_Hunters
             // Draw number of shots that player has
             SB.Draw( Game1.sprHUDCrystalUsed, new Vector2( 80, 7 ), null, crystalOverlay_Alpha, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.65f );
             SB.DrawString(Game1.fontSmall, "x" + Player1.ShotNumber, new Vector2(103, 6), Color.White, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.65f);
+
+            // Draw the level's crystals: collected, spent on undos and still to find
+            DrawCrystalOverlays( SB, SB, 140, 6 );
 
             // Draw current chapter and level
 
