@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -176,26 +175,13 @@ namespace Crystal_Hunters
             sprArrowVertical = Content.Load<Texture2D>("..\\" + g_ContentDir + "Textures\\HUD\\ArrowVertical");
             sprSinglePixel = Content.Load<Texture2D>("..\\" + g_ContentDir + "Textures\\HUD\\SinglePixel");
 
-            stencilDrawStencils = new DepthStencilState();
-            stencilDrawStencils.StencilEnable = true;
-            stencilDrawStencils.DepthBufferEnable = false;
-            stencilDrawStencils.StencilFunction = CompareFunction.Always;
-            stencilDrawStencils.StencilPass = StencilOperation.Replace;
-            stencilDrawStencils.ReferenceStencil = 1;
-
-            stencilDrawInside = new DepthStencilState();
-            stencilDrawInside.StencilEnable = true;
-            stencilDrawInside.DepthBufferEnable = false;
-            stencilDrawInside.StencilFunction = CompareFunction.Equal;
-            stencilDrawInside.StencilPass = StencilOperation.Keep;
-            stencilDrawInside.ReferenceStencil = 1;
-
-            stencilClear = new DepthStencilState();
-            stencilClear.StencilEnable = true;
-            stencilClear.DepthBufferEnable = false;
-            stencilClear.StencilFunction = CompareFunction.Always;
-            stencilClear.StencilPass = StencilOperation.Zero;
-            stencilClear.ReferenceStencil = 0;
+            // The menu crystals write 1 to the stencil, the chapter backgrounds draw where it is 1, then it is cleared
+            stencilDrawStencils = new DepthStencilState { StencilEnable = true, DepthBufferEnable = false,
+                StencilFunction = CompareFunction.Always, StencilPass = StencilOperation.Replace, ReferenceStencil = 1 };
+            stencilDrawInside = new DepthStencilState { StencilEnable = true, DepthBufferEnable = false,
+                StencilFunction = CompareFunction.Equal, StencilPass = StencilOperation.Keep, ReferenceStencil = 1 };
+            stencilClear = new DepthStencilState { StencilEnable = true, DepthBufferEnable = false,
+                StencilFunction = CompareFunction.Always, StencilPass = StencilOperation.Zero, ReferenceStencil = 0 };
 
             alphaeffect = new AlphaTestEffect(GraphicsDevice);
             alphaeffect.Projection = Matrix.CreateOrthographicOffCenter(0, ScreenRect.Width, ScreenRect.Height, 0, 0, 1);
