@@ -71,18 +71,10 @@ namespace Crystal_Hunters.Tests
             Game1.audioManager.SetSoundVolume(1);
             GameManager.Player1.SetGender("Boy");
             GameFixture.InMenu(MenuState.MainMenu);
-            GameFixture.Press(Keys.Right);
-            GameFixture.Press(Keys.Enter);
-            GameFixture.Press(Keys.Right);
-            GameFixture.Press(Keys.Enter);
+            GameFixture.Press(Keys.Right, Keys.Enter, Keys.Right, Keys.Enter);
             Assert.Equal(MenuState.Options, MenuManager.MenuState);
 
-            GameFixture.Press(Keys.Left);
-            GameFixture.Press(Keys.Down);
-            GameFixture.Press(Keys.Left);
-            GameFixture.Press(Keys.Left);
-            GameFixture.Press(Keys.Down);
-            GameFixture.Press(Keys.Right);
+            GameFixture.Press(Keys.Left, Keys.Down, Keys.Left, Keys.Left, Keys.Down, Keys.Right);
             Assert.Equal(0.9f, Game1.audioManager.GetSoundVolume(), 3);
             Assert.Equal(0.8f, MediaPlayer.Volume, 3);
             Assert.Equal("Girl", GameManager.Player1.GetGender());
@@ -98,8 +90,7 @@ namespace Crystal_Hunters.Tests
         public void EveryExtrasScreenOpensAndIsDrawn()
         {
             GameFixture.InMenu(MenuState.MainMenu);
-            GameFixture.Press(Keys.Right);
-            GameFixture.Press(Keys.Enter);
+            GameFixture.Press(Keys.Right, Keys.Enter);
             Assert.Equal(MenuState.MainMenu_Extras, MenuManager.MenuState);
             fixture.Game.RunOneFrame();
 
@@ -112,15 +103,13 @@ namespace Crystal_Hunters.Tests
 
             foreach (MenuState screen in new[] { MenuState.Options, MenuState.Stats, MenuState.Credits })
             {
-                GameFixture.Press(Keys.Right);
-                GameFixture.Press(Keys.Enter);
+                GameFixture.Press(Keys.Right, Keys.Enter);
                 Assert.Equal(screen, MenuManager.MenuState);
                 GameFixture.Press(Keys.Right);
                 fixture.Game.RunOneFrame();
                 if (screen == MenuState.Stats)
                 {
-                    GameFixture.Press(Keys.Down);
-                    GameFixture.Press(Keys.Enter);
+                    GameFixture.Press(Keys.Down, Keys.Enter);
                     Assert.Equal(MenuState.Gallery, MenuManager.MenuState);
                     fixture.Game.RunOneFrame();
                     GameFixture.Press(Keys.Escape);
@@ -139,8 +128,7 @@ namespace Crystal_Hunters.Tests
             GameFixture.InMenu(MenuState.Gallery);
             GameFixture.Press(Keys.Down);
 
-            GameFixture.Press(Keys.Enter);
-            GameFixture.Press(Keys.Escape);
+            GameFixture.Press(Keys.Enter, Keys.Escape);
 
             Assert.Equal(afterEscape, MenuManager.MenuState.ToString());
         }

@@ -41,14 +41,17 @@ namespace Crystal_Hunters.Tests
 
         static Keys[] held = new Keys[0];
 
-        /// <summary>A key press: one frame of the game's own update with the keys down, then one with them up.</summary>
+        /// <summary>Key presses in turn: for each, one frame of the game's own update with the key down, then one with it up.</summary>
         internal static void Press(params Keys[] keys)
         {
             Keys[] before = held;
-            held = before.Concat(keys).ToArray();
-            Update();
-            held = before;
-            Update();
+            foreach (Keys key in keys)
+            {
+                held = before.Concat(new[] { key }).ToArray();
+                Update();
+                held = before;
+                Update();
+            }
         }
 
         /// <summary>What Game1.Update does, with the keys held as InputHelper would read them.</summary>

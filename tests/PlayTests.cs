@@ -213,22 +213,16 @@ namespace Crystal_Hunters.Tests
             GameFixture.Press(Keys.Enter);
             Assert.Equal(GameState.Playing, GameManager.GameState);
 
-            GameFixture.Press(Keys.Escape);
-            GameFixture.Press(Keys.Down);
-            GameFixture.Press(Keys.Enter);
+            GameFixture.Press(Keys.Escape, Keys.Down, Keys.Enter);
             Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.Playing, 300));
             Assert.Equal(32, GameManager.Player1.Position.X);
 
-            GameFixture.Press(Keys.Escape);
-            GameFixture.Press(Keys.Down);
-            GameFixture.Press(Keys.Down);
-            GameFixture.Press(Keys.Enter);
+            GameFixture.Press(Keys.Escape, Keys.Down, Keys.Down, Keys.Enter);
             Assert.Equal(MenuState.HowToPlay, MenuManager.MenuState);
             GameFixture.Press(Keys.Enter);
             Assert.Equal(MenuState.PauseMenu, MenuManager.MenuState);
 
-            GameFixture.Press(Keys.Down);
-            GameFixture.Press(Keys.Enter);
+            GameFixture.Press(Keys.Down, Keys.Enter);
             Assert.True(GameFixture.RunUntil(() => MenuManager.MenuState == MenuState.LevelSelect, 300));
             Assert.Equal(GameState.MainMenu, GameManager.GameState);
         }
