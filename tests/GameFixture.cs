@@ -92,16 +92,16 @@ namespace Crystal_Hunters.Tests
             return done();
         }
 
-        /// <summary>Holds a direction key, as a player does, until the player has walked that many tiles.</summary>
-        internal static bool Walk(Keys key, int tiles = 1)
+        /// <summary>Holds a direction key, as a player does, until the player has walked one tile.</summary>
+        internal static bool Walk(Keys key)
         {
             Vector2 start = GameManager.Player1.Position;
             held = new[] { key };
             bool arrived = RunUntil(() =>
             {
                 Vector2 moved = GameManager.Player1.Position - start;
-                return Math.Abs(moved.X) + Math.Abs(moved.Y) >= 32 * tiles || GameManager.GameState != GameState.Playing;
-            }, 60 * tiles + 200);
+                return Math.Abs(moved.X) + Math.Abs(moved.Y) >= 32 || GameManager.GameState != GameState.Playing;
+            }, 260);
             held = new Keys[0];
             Update();
             return arrived;
