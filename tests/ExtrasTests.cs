@@ -36,6 +36,7 @@ namespace Crystal_Hunters.Tests
             Levels.currentLevel = 2;
             Levels.farthestLevel = 2;
             Levels.UnlockLevel(1, 1);
+            Levels.Chapters[1].levels[3].locked = true;
             Levels.Chapters[1].levels[1].metaData = new CH_LevelMetaData(2, 1, 42.5f);
             Game1.audioManager.SetMusicVolume(0.3f);
             Game1.audioManager.SetSoundVolume(0.6f);

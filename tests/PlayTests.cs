@@ -174,6 +174,30 @@ namespace Crystal_Hunters.Tests
         }
 
         [Fact]
+        public void TheDeathsOfALevelsFirstFinishAreRecordedAndSavedAndAFinishWithoutDyingLowersThem()
+        {
+            Levels.Chapters[1].levels[2].metaData = new CH_LevelMetaData();
+            GameFixture.StartLevel(1, 2);
+            GameFixture.Walk("U U U");
+            Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.PlayerDeath, 600));
+            Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.Playing, 600));
+
+            GameFixture.Walk("R R U U D D R R R R R R R");
+            Assert.Equal(GameState.LevelSummary, GameManager.GameState);
+            Assert.Equal(1, Levels.Chapters[1].levels[2].metaData.GetDeaths(true));
+            GameFixture.Press(Keys.Enter);
+            Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.Playing, 300));
+            LevelManager loaded = new LevelManager();
+            loaded.LoadLevels(GameManager.Content);
+            Assert.Equal(1, loaded.Chapters[1].levels[2].metaData.GetDeaths(true));
+
+            GameFixture.StartLevel(1, 2);
+            GameFixture.Walk("R R U U D D R R R R R R R");
+            Assert.Equal(GameState.LevelSummary, GameManager.GameState);
+            Assert.Equal(0, Levels.Chapters[1].levels[2].metaData.GetDeaths(true));
+        }
+
+        [Fact]
         public void TheBlockerChargesAtAPlayerInItsLine()
         {
             GameFixture.StartLevel(1, 5);

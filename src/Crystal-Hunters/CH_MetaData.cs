@@ -110,7 +110,7 @@ namespace Crystal_Hunters
         }
         public void RecordDeaths()
         {
-            if (NumDeaths < MostDeaths)
+            if (NumDeaths < MostDeaths || fastestTime == -1)
                 MostDeaths = NumDeaths;
         }
         public void RecordTime()
