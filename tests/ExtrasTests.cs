@@ -34,6 +34,7 @@ namespace Crystal_Hunters.Tests
         {
             Levels.currentChapter = 1;
             Levels.currentLevel = 2;
+            Levels.farthestChapter = 1;
             Levels.farthestLevel = 2;
             Levels.UnlockLevel(1, 1);
             Levels.Chapters[1].levels[3].locked = true;
@@ -52,7 +53,7 @@ namespace Crystal_Hunters.Tests
             loaded.LoadLevels(GameManager.Content);
 
             Assert.Equal(new[] { 1, 2, 1, 2 }, new[] { loaded.currentChapter, loaded.currentLevel, loaded.farthestChapter, loaded.farthestLevel });
-            Assert.Equal(new[] { 2, 10 }, loaded.Chapters.Select(c => c.levels.Count));
+            Assert.Equal(new[] { 2, 10, 10 }, loaded.Chapters.Select(c => c.levels.Count));
             Level level = loaded.Chapters[1].levels[1];
             Assert.False(level.locked);
             Assert.True(loaded.Chapters[1].levels[3].locked);

@@ -252,16 +252,26 @@ namespace Crystal_Hunters.Tests
         }
 
         [Fact]
-        public void TheTenthLevelEndsTheChapterThenTheCreditsRollBackToTheLevelSelect()
+        public void AChapterSummaryLeadsOnToTheNextChapterAndTheLastChapterEndsWithTheCreditsThenTheLevelSelect()
         {
+            CH_AchievementManager.SetAchievementStates(Enumerable.Repeat(false, 12).ToList());
             GameFixture.StartLevel(1, 9);
             GameFixture.Walk("R R R R R R R R U R");
             GameFixture.Press(Keys.Enter);
             Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.ChapterSummary, 300));
 
             GameFixture.Press(Keys.Enter);
+            Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.Playing, 300));
+            Assert.Equal(new[] { 2, 0 }, new[] { Levels.currentChapter, Levels.currentLevel });
+            Assert.True(GameFixture.RunUntil(() => CH_AchievementManager.IsAchievementUnlocked("Complete Chapter 1"), 6 * 60));
+
+            GameFixture.StartLevel(2, 9);
+            GameFixture.Walk("R R R R R R D R R R U");
+            GameFixture.Press(Keys.Enter);
+            Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.ChapterSummary, 300));
+            GameFixture.Press(Keys.Enter);
             Assert.Equal(MenuState.EndGameCredits, MenuManager.MenuState);
-            Assert.True(CH_AchievementManager.IsAchievementUnlocked("Complete Chapter 1"));
+            Assert.True(CH_AchievementManager.IsAchievementUnlocked("Complete Chapter 2"));
 
             Assert.True(GameFixture.RunUntil(() => MenuManager.MenuState == MenuState.LevelSelect, 60 * 60));
             Assert.Equal(GameState.MainMenu, GameManager.GameState);

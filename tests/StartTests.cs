@@ -18,7 +18,7 @@ namespace Crystal_Hunters.Tests
                 fixture.StartStates);
             Assert.True(Game1.bSaveDeviceAcquired);
             Assert.NotNull(Game1.saveDevice);
-            Assert.Equal(2, GameManager.mainLevelManager.Chapters.Count);
+            Assert.Equal(3, GameManager.mainLevelManager.Chapters.Count);
             Assert.NotNull(GameManager.Player1);
             Assert.True(File.Exists(Path.Combine(GameFixture.SaveRoot, "SavedGames", "Crystal Hunters Save Data", "Savegame.xml")));
         }
