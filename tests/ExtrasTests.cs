@@ -24,7 +24,7 @@ namespace Crystal_Hunters.Tests
             return XDocument.Load(file).Root.Element("Options");
         }
 
-        static List<bool> Achievements(params int[] unlocked)
+        internal static List<bool> Achievements(params int[] unlocked)
         {
             return Enumerable.Range(0, 12).Select(i => unlocked.Contains(i)).ToList();
         }

@@ -176,13 +176,14 @@ namespace Crystal_Hunters.Tests
         [Fact]
         public void TheDeathsOfALevelsFirstFinishAreRecordedAndSavedAndAFinishWithoutDyingLowersThem()
         {
+            const string finish = "R R U U D D R R R R R R R";
             Levels.Chapters[1].levels[2].metaData = new CH_LevelMetaData();
             GameFixture.StartLevel(1, 2);
             GameFixture.Walk("U U U");
             Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.PlayerDeath, 600));
             Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.Playing, 600));
 
-            GameFixture.Walk("R R U U D D R R R R R R R");
+            GameFixture.Walk(finish);
             Assert.Equal(GameState.LevelSummary, GameManager.GameState);
             Assert.Equal(1, Levels.Chapters[1].levels[2].metaData.GetDeaths(true));
             GameFixture.Press(Keys.Enter);
@@ -192,7 +193,7 @@ namespace Crystal_Hunters.Tests
             Assert.Equal(1, loaded.Chapters[1].levels[2].metaData.GetDeaths(true));
 
             GameFixture.StartLevel(1, 2);
-            GameFixture.Walk("R R U U D D R R R R R R R");
+            GameFixture.Walk(finish);
             Assert.Equal(GameState.LevelSummary, GameManager.GameState);
             Assert.Equal(0, Levels.Chapters[1].levels[2].metaData.GetDeaths(true));
         }
@@ -254,7 +255,7 @@ namespace Crystal_Hunters.Tests
         [Fact]
         public void AChapterSummaryLeadsOnToTheNextChapterAndTheLastChapterEndsWithTheCreditsThenTheLevelSelect()
         {
-            CH_AchievementManager.SetAchievementStates(Enumerable.Repeat(false, 12).ToList());
+            CH_AchievementManager.SetAchievementStates(ExtrasTests.Achievements());
             GameFixture.StartLevel(1, 9);
             GameFixture.Walk("R R R R R R R R U R");
             GameFixture.Press(Keys.Enter);
