@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -32,6 +33,8 @@ namespace Crystal_Hunters.Tests
         [Fact]
         public void ASaveWrittenByOneLevelManagerIsReadBackByANewOne()
         {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             Levels.currentChapter = 1;
             Levels.currentLevel = 2;
             Levels.farthestChapter = 1;
@@ -64,6 +67,8 @@ namespace Crystal_Hunters.Tests
             Assert.Equal(0.6f, Game1.audioManager.GetSoundVolume());
             Assert.Equal("Girl", GameManager.Player1.GetGender());
             Assert.Equal(Achievements(0, 4), CH_AchievementManager.GetAchievementStates());
+            Assert.Equal(0.5f, loaded.Chapters[1].backgrounds[1].speed);
+            CultureInfo.CurrentCulture = culture;
         }
 
         [Fact]
@@ -158,6 +163,12 @@ namespace Crystal_Hunters.Tests
         [Fact]
         public void ChapterMusicAndEverySoundCueOfTheGamePlay()
         {
+            Game1.audioManager.PlayLevelMusic((int)CHAPTERS.CHAPTER_ONE);
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            Game1.audioManager.FadeLevelMusic();
+            for (int i = 0; i < 120; i++)
+                Game1.audioManager.Update();
+            Assert.Equal(MediaState.Stopped, MediaPlayer.State);
             Game1.audioManager.PlayLevelMusic((int)CHAPTERS.CHAPTER_ONE);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
 

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Crystal_Hunters;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -85,13 +88,18 @@ namespace Crystal_Hunters.Tests
             GameFixture.Press(Keys.Space);
             GameFixture.RunUntil(() => defender.myState != DefenderState.Normal, 60);
             Assert.Equal(DefenderState.Egg, defender.myState);
+            Microsoft.Xna.Framework.Vector2 basePosition = defender.Position;
             GameFixture.Update(30);
+            GameFixture.Hold(12, Keys.Right);
+            Assert.NotEqual(0, defender.Velocity.X);
             GameFixture.Press(Keys.Space);
             GameFixture.RunUntil(() => defender.myState == DefenderState.Invisible, 60);
             Assert.Equal(0, GameManager.Player1.ShotNumber);
             Assert.Equal(DefenderState.Invisible, defender.myState);
+            GameFixture.Update(30);
+            Assert.Equal(basePosition, defender.Position);
 
-            Assert.True(GameFixture.Walk("R R R R R U R"));
+            Assert.True(GameFixture.Walk("R R R R U R"));
             Assert.True(GameManager.Player1.hasTimePowerup);
             GameFixture.Press(Keys.LeftControl);
             Assert.Equal(0.5f, GameManager.TimeModifier);
@@ -174,6 +182,23 @@ namespace Crystal_Hunters.Tests
         }
 
         [Fact]
+        public void ASentinelsNoticeSparksGoOnceThePlayerStepsOutOfItsSight()
+        {
+            GameFixture.StartLevel(1, 2);
+            GameFixture.Walk("U U");
+            GameFixture.Update(3 * 60);
+            Assert.True(NoticeSparks());
+
+            GameFixture.Walk(Keys.Down);
+            GameFixture.Update(4 * 60);
+
+            Assert.Equal(GameState.Playing, GameManager.GameState);
+            Assert.False(NoticeSparks());
+        }
+
+        static bool NoticeSparks() { return Enumerable.Range(0, 11).Any(i => EffectsManager.FindEffect("SentinelNoticeEffect_" + i) != null); }
+
+        [Fact]
         public void TheDeathsOfALevelsFirstFinishAreRecordedAndSavedAndAFinishWithoutDyingLowersThem()
         {
             const string finish = "R R U U D D R R R R R R R";
@@ -196,6 +221,29 @@ namespace Crystal_Hunters.Tests
             GameFixture.Walk(finish);
             Assert.Equal(GameState.LevelSummary, GameManager.GameState);
             Assert.Equal(0, Levels.Chapters[1].levels[2].metaData.GetDeaths(true));
+        }
+
+        [Fact]
+        public void AnimatedTilesAndSpritesStepThroughEveryFrameInTurn()
+        {
+            GameTime second = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1.1));
+            Tile defined = new Tile(null, new Rectangle(0, 0, 32, 32), 0, Color.White, false);
+            defined.DefineAnimations(new List<Rectangle> { new Rectangle(0, 0, 32, 32), new Rectangle(0, 0, 16, 16) }, 12);
+            Tile added = new Tile(null, new Rectangle(0, 0, 32, 32), 0, Color.White, false);
+            added.AddAnimationFrame(new Rectangle(0, 0, 16, 16));
+            AnimSet sprite = new AnimSet(null);
+            sprite.AddAnimation("Two rows from the fourth column", 1, 2, 2, 3, 0, 10, 10, true);
+
+            List<string> frames = new List<string>();
+            for (int i = 0; i < 3; i++)
+            {
+                defined.Update(second);
+                added.Update(second);
+                Rectangle area = sprite.Update(second);
+                frames.Add(defined.Center.X + " " + added.Center.X + " " + area.X + "," + area.Y);
+            }
+
+            Assert.Equal(new[] { "8 8 40,0", "16 16 30,10", "8 8 40,10" }, frames);
         }
 
         [Fact]

@@ -29,7 +29,6 @@ namespace Crystal_Hunters
         {
             MostStars = NumStars = Stars;
             NumDeaths = 0;
-            MostStars = 0;
             MostDeaths = 0;
             fastestTime = -1;
             levelTime = new CH_Timer();

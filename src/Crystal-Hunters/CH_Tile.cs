@@ -77,7 +77,7 @@ namespace Crystal_Hunters
         public void DefineAnimations(List<Rectangle> sourceRects, int frameRate)
         {
             currentFrame = 0;
-            numFrames = sourceRects.Count - 1;
+            numFrames = sourceRects.Count;
             this.frameRate = 1.0f / frameRate;
             currentFrameTime = 0;
 
@@ -101,7 +101,7 @@ namespace Crystal_Hunters
                 {
                     currentFrameTime = 0;
                     currentFrame++;
-                    if (currentFrame > numFrames)
+                    if (currentFrame >= numFrames)
                         currentFrame = 0;
 
                     centerPoint.X = SourceRects[currentFrame].Width / 2;

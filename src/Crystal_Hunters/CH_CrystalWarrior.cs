@@ -317,7 +317,7 @@ namespace Crystal_Hunters
                     trailColor = new Color(0.05f, 0.05f, 0.05f, 0.05f);
                     float val = m_RotValSpeeds[i];
                     float sin = (float)Math.Sin(val);
-                    float cos = (float)Math.Sin(val);
+                    float cos = (float)Math.Cos(val);
                     Vector2 offset = new Vector2(width*0.5f + cos*rad, height*0.5f + sin*rad);
 
                     float per = (float)j/(float)m_Trail.Count * 0.8f;
@@ -340,7 +340,7 @@ namespace Crystal_Hunters
             {
                 float val = m_RotValSpeeds[i];
                 float sin = (float)Math.Sin(val);
-                float cos = (float)Math.Sin(val);
+                float cos = (float)Math.Cos(val);
                 Vector2 offset = new Vector2(width*0.5f + cos*rad, height*0.5f + sin*rad);
                 myAnimations.Draw(SB, r, c, m_RotVals[i], offset, SpriteEffects.None, LayerDepth);
             }

@@ -92,6 +92,7 @@ namespace Crystal_Hunters
                 if (p.ResetCount > 0)
                 {
                     p.Active = false;
+                    numActiveParticles--;
                     return;
                 }
 

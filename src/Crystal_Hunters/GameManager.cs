@@ -148,7 +148,6 @@ namespace Crystal_Hunters
                     break;
                 case GameState.PlayerDeath:
                     CurrentTileMap.Update( gametime );
-                    EffectsManager.Update( gametime );         
 
                     DeathState deathState = Player1.UpdateDying( gametime );
 

@@ -212,9 +212,9 @@ namespace Crystal_Hunters
                 {
 
                     //ridiculous logic check
-                    if (((nodeX % 2 == 0) && tempIndex != 0)?tilemap.TileData[0][tempIndex - 1].Walkable:true) //Node should be to the right of half the original tile size
+                    if (((nodeX % 2 == 0) && nodeX != 0)?tilemap.TileData[0][tempIndex - 1].Walkable:true) //Node should be to the right of half the original tile size
                     {
-                        if (((nodeX % 2 == 0) && (nodeY % 2 == 0) && tempIndex != 0 && nodeY != 0 && tempIndex - tilemap.numTilesWidth - 1 >= 0)
+                        if (((nodeX % 2 == 0) && (nodeY % 2 == 0) && nodeX != 0 && nodeY != 0 && tempIndex - tilemap.numTilesWidth - 1 >= 0)
                             ? tilemap.TileData[0][tempIndex - 1].Walkable && tilemap.TileData[0][tempIndex - tilemap.numTilesWidth].Walkable
                             && tilemap.TileData[0][tempIndex - tilemap.numTilesWidth - 1].Walkable : true) //Node should be at 1/4 tile size
                         {
@@ -415,6 +415,8 @@ namespace Crystal_Hunters
                     {
                         CI.Collision = check.myOccupants[i].IsCollidable(toCheck);
                         CI.CollidedWith = check.myOccupants[i];
+                        if (CI.Collision)
+                            break;
                     }
                 }
             }

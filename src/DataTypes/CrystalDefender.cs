@@ -200,6 +200,7 @@ namespace Crystal_Hunters
                         DebugColor = Color.White;
 
                         Position = basePosition;
+                        Velocity = Vector2.Zero;
                         UpdateCollisionRect();
                         StringEventManager.PostEvent(name);
                     }

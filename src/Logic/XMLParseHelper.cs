@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 
@@ -13,13 +14,13 @@ namespace Crystal_Hunters
             {
                 if (parseString[i] == ',')
                 {
-                    result.X = float.Parse(tempString);
+                    result.X = float.Parse(tempString, CultureInfo.InvariantCulture);
                     tempString = "";
                     continue;
                 }
                 tempString += parseString[i];
             }
-            result.Y = float.Parse(tempString);
+            result.Y = float.Parse(tempString, CultureInfo.InvariantCulture);
             return result;
         }
 
@@ -70,6 +71,9 @@ namespace Crystal_Hunters
             {
                 if (parseString[i] == ',' || parseString[i] == ' ')
                 {
+                    if (tempString == "")
+                        continue;
+
                     if (result.X == -1)
                     {
                         result.X = int.Parse(tempString);

@@ -344,7 +344,7 @@ namespace Crystal_Hunters
                     {
                         lEndGameCredits[currentCreditsImage].alphaTime += (float)gametime.ElapsedGameTime.TotalSeconds;
 
-                        if (currentCreditsImage + 1 < lEndGameCredits.Count && alphaTime >= lEndGameCredits[currentCreditsImage].totalTime * lEndGameCredits[currentCreditsImage].time2)
+                        if (currentCreditsImage + 1 < lEndGameCredits.Count && lEndGameCredits[currentCreditsImage].alphaTime >= lEndGameCredits[currentCreditsImage].totalTime * lEndGameCredits[currentCreditsImage].time2)
                         {
                             lEndGameCredits[currentCreditsImage + 1].alphaTime += (float)gametime.ElapsedGameTime.TotalSeconds;
                         }
@@ -1152,7 +1152,7 @@ namespace Crystal_Hunters
             CreditsImage currCredit;
             currCredit = lEndGameCredits[currentCreditsImage];
             SB.Draw(currCredit.image, Vector2.Zero, null, currCredit.drawColor.GetColor(currCredit.alphaTime / currCredit.totalTime).ToXnaColor(), 0f, Vector2.Zero, 1, SpriteEffects.None, .1f);
-            if (currentCreditsImage + 1 < lEndGameCredits.Count && alphaTime >= lEndGameCredits[currentCreditsImage].totalTime * lEndGameCredits[currentCreditsImage].time2)
+            if (currentCreditsImage + 1 < lEndGameCredits.Count && lEndGameCredits[currentCreditsImage].alphaTime >= lEndGameCredits[currentCreditsImage].totalTime * lEndGameCredits[currentCreditsImage].time2)
             {
                 currCredit = lEndGameCredits[currentCreditsImage + 1];
                 SB.Draw(currCredit.image, Vector2.Zero, null, currCredit.drawColor.GetColor(currCredit.alphaTime / currCredit.totalTime).ToXnaColor(), 0f, Vector2.Zero, 1, SpriteEffects.None, .2f);

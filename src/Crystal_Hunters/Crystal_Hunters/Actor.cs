@@ -165,6 +165,7 @@ namespace Crystal_Hunters
             {
                 this.Position.Y = GameManager.CurrentTileMap.TileMapRect.Top;
             }
+            UpdateCollisionRect();
         }
 
         //checks if the Actors rect is blocked by a tile!
@@ -328,7 +329,7 @@ namespace Crystal_Hunters
                 case Direction.Right:
                     if (modPosY % offset == 0)
                     {
-                        if (Velocity.Y > 0)
+                        if (Velocity.Y != 0)
                         {
                             LockOnCenterNode();
                         }
@@ -339,7 +340,7 @@ namespace Crystal_Hunters
                 case Direction.Down:
                     if (modPosX % offset == 0)
                     {
-                        if (Velocity.X > 0)
+                        if (Velocity.X != 0)
                         {
                             LockOnCenterNode();
                         }
@@ -350,7 +351,7 @@ namespace Crystal_Hunters
                 case Direction.Left:
                     if (modPosY % offset == 0)
                     {
-                        if (Velocity.Y > 0)
+                        if (Velocity.Y != 0)
                         {
                             LockOnCenterNode();
                         }
@@ -361,7 +362,7 @@ namespace Crystal_Hunters
                 case Direction.Up:
                     if (modPosX % offset == 0)
                     {
-                        if (Velocity.X > 0)
+                        if (Velocity.X != 0)
                         {
                             LockOnCenterNode();
                         }

@@ -161,9 +161,9 @@ namespace Crystal_Hunters
                 if (tilemap.TileData[0][i].Walkable)
                 {
                     //on an even column, the tile to the left must be walkable too
-                    if (NodeColCounter % 2 == 0 && i != 0 ? tilemap.TileData[0][i - 1].Walkable : true)
+                    if (NodeColCounter % 2 == 0 && NodeColCounter != 0 ? tilemap.TileData[0][i - 1].Walkable : true)
                         //on an even column and row, the tiles to the left, above and above-left must be walkable too
-                        if (NodeColCounter % 2 == 0 && NodeRowCounter % 2 == 0 && i != 0 && NodeRowCounter != 0 && i - tilemap.numTilesWidth - 1 >= 0 ? tilemap.TileData[0][i - 1].Walkable && tilemap.TileData[0][i - tilemap.numTilesWidth].Walkable && tilemap.TileData[0][i - tilemap.numTilesWidth - 1].Walkable : true)
+                        if (NodeColCounter % 2 == 0 && NodeRowCounter % 2 == 0 && NodeColCounter != 0 && NodeRowCounter != 0 && i - tilemap.numTilesWidth - 1 >= 0 ? tilemap.TileData[0][i - 1].Walkable && tilemap.TileData[0][i - tilemap.numTilesWidth].Walkable && tilemap.TileData[0][i - tilemap.numTilesWidth - 1].Walkable : true)
                             //on an even row, the tile above must be walkable too
                             if (NodeRowCounter % 2 == 0 && i != 0 && NodeRowCounter != 0 ? tilemap.TileData[0][i - tilemap.numTilesWidth].Walkable : true)
                                 //then create it at NodeRowCounter, NodeColCounter
@@ -364,6 +364,8 @@ namespace Crystal_Hunters
                             //if the other occupant is collidable, send back that we collided
                             toSend.Collision = currentNode.myOccupants[i].IsCollidable(toCheck);
                             toSend.CollidedWith = currentNode.myOccupants[i];
+                            if (toSend.Collision)
+                                break;
                         }
                     }
                 }

@@ -88,7 +88,7 @@ namespace Crystal_Hunters
                     screenPosition = Camera.GetScreenPosition(GetTileCenter(i));
                     if (Camera.InViewPort(new Rectangle((int)screenPosition.X - tileHalfWidth, (int)screenPosition.Y - tileHalfHeight, TileSize, TileSize)))
                     {
-                            int indexPosY = (int)(screenPosition.Y / TileSize);
+                            int indexPosY = (int)(GetTileCenter(i).Y / TileSize);
 
                             int maxVal = TileMapHeight / TileSize;
                             float layerDepth = (float)indexPosY / (float)maxVal;
@@ -117,7 +117,7 @@ namespace Crystal_Hunters
                                 else
                                 {
                                     //look to see what the tile at the index below us is!
-                                    Vector2 checkIndex = screenPosition + new Vector2(0, TileSize);
+                                    Vector2 checkIndex = GetTileCenter(i) + new Vector2(0, TileSize);
 
                                     //check walkable
                                     if (!GetWalkable(checkIndex))
@@ -219,20 +219,20 @@ namespace Crystal_Hunters
                 //get direction
                 if (position2.X < checkpos.X)
                 {
-                    checkpos.X -= tileHalfWidth;
+                    checkpos.X = MathHelper.Max(checkpos.X - tileHalfWidth, position2.X);
                 }
                 else if (position2.X > checkpos.X)
                 {
-                    checkpos.X += tileHalfWidth;
+                    checkpos.X = MathHelper.Min(checkpos.X + tileHalfWidth, position2.X);
                 }
 
                 if (position2.Y < checkpos.Y)
                 {
-                    checkpos.Y -= tileHalfHeight;
+                    checkpos.Y = MathHelper.Max(checkpos.Y - tileHalfHeight, position2.Y);
                 }
                 else if (position2.Y > checkpos.Y)
                 {
-                    checkpos.Y += tileHalfHeight;
+                    checkpos.Y = MathHelper.Min(checkpos.Y + tileHalfHeight, position2.Y);
                 }
 
                 if (!TileData[0][GetIndex(checkpos)].Walkable || GameManager.ObjectManager.PointToObject (checkpos))

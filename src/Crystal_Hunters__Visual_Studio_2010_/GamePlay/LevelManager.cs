@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -406,7 +407,7 @@ namespace Crystal_Hunters
                                 BackgroundLayer b = new BackgroundLayer();
                                 b.texture = content.Load<Texture2D>(@"..\" + Game1.g_ContentDir + "Textures\\Backgrounds\\" + point.Attribute("Filename").Value);
                                 b.texture.Name = point.Attribute("Filename").Value;
-                                b.speed = float.Parse(point.Attribute("Speed").Value);
+                                b.speed = float.Parse(point.Attribute("Speed").Value, CultureInfo.InvariantCulture);
                                 b.position_2.X = -b.texture.Width;
 
                                 if (point.Attribute("Lower") != null)
@@ -500,7 +501,7 @@ namespace Crystal_Hunters
                     BackgroundLayer b = new BackgroundLayer();
                     b.texture = content.Load<Texture2D>(@"..\" + Game1.g_ContentDir + "Textures\\Backgrounds\\" + point.Attribute("Filename").Value);
                     b.texture.Name = point.Attribute("Filename").Value;
-                    b.speed = float.Parse(point.Attribute("Speed").Value);
+                    b.speed = float.Parse(point.Attribute("Speed").Value, CultureInfo.InvariantCulture);
                     b.position_2.X = -b.texture.Width;
 
                     if (point.Attribute("Lower") != null)
@@ -648,7 +649,7 @@ namespace Crystal_Hunters
                 return false;
             }
 
-            if (currentLevel > Chapters[currentChapter].levels.Count)
+            if (currentLevel >= Chapters[currentChapter].levels.Count)
                 { currentLevel = Chapters[currentChapter].levels.Count-1; }
 
             return true;

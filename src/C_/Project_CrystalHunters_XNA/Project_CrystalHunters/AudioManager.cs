@@ -104,6 +104,7 @@ namespace Crystal_Hunters
                 {
                     MediaPlayer.Stop();
                     bFadeMusic = false;
+                    currentTrack = -1;
                 }
 
                 if ((MediaPlayer.Volume - 0.1f) > 0.0f)
@@ -118,8 +119,6 @@ namespace Crystal_Hunters
         public void Play(String bank, String cueName)
         {
             SoundBank sb = GetSoundBank(bank);
-            
-            Cue sound = null;
 
             if (sb != null)
             {    
@@ -145,9 +144,8 @@ namespace Crystal_Hunters
                 }
                 else
                 {
-                    //get reference from pool
-                    sound = sb.GetCue(cueName);
-                    sound.Play();
+                    //play without keeping a reference, so the bank releases the cue
+                    sb.PlayCue(cueName);
                 }
             }
         }

@@ -62,22 +62,23 @@ namespace Crystal_Hunters.Classes
           switch (currentRequest)
           {
             case MoveRequest.MOVE_DOWN:
-              nodes[a] = nodes[a].myConnections[2];
+              nodes[a] = nodes[a].myConnections[2] ?? nodes[a];
               break;
             case MoveRequest.MOVE_LEFT:
-              nodes[a] = nodes[a].myConnections[3];
+              nodes[a] = nodes[a].myConnections[3] ?? nodes[a];
               break;
             case MoveRequest.MOVE_RIGHT:
-              nodes[a] = nodes[a].myConnections[1];
+              nodes[a] = nodes[a].myConnections[1] ?? nodes[a];
               break;
             case MoveRequest.MOVE_UP:
-              nodes[a] = nodes[a].myConnections[0];
+              nodes[a] = nodes[a].myConnections[0] ?? nodes[a];
               break;
             default:
               break;
           }
         }                
         currentRequest = MoveRequest.NONE;
+        currentState = MoveState.WAITING;
       }
     }//*******************END OF UPDATE**********************
     /// <summary>
@@ -86,7 +87,7 @@ namespace Crystal_Hunters.Classes
     /// <param name="request"></param>
     public bool RequestMove(MoveRequest request)
     {
-      bool wasAccepted = true;
+      bool wasAccepted = false;
       if (currentState == MoveState.WAITING)
       {
         currentRequest = request;
@@ -117,6 +118,9 @@ namespace Crystal_Hunters.Classes
             }
             break;
         }
+        wasAccepted = currentState == MoveState.MOVING;
+        if (!wasAccepted)
+          currentRequest = MoveRequest.NONE;
       }
        
       return wasAccepted;

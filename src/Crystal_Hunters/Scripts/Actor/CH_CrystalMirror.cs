@@ -334,7 +334,7 @@ namespace Crystal_Hunters
                             myLaser = new Rectangle((int)CenterPoint.X, (int)CenterPoint.Y, ci.CollidedWith != null ? 
                                 (int)(ci.CollidedWith.CenterPoint.X - CenterPoint.X) - (oneUp ? offset : 0) : (int)(ci.NodeCollided.myPosition.X - CenterPoint.X)+offset, 10);
                         else
-                            myLaser = new Rectangle((int)CenterPoint.X + 16, (int)CenterPoint.Y, 16, 10); 
+                            myLaser = new Rectangle((int)CenterPoint.X, (int)CenterPoint.Y, 16, 10); 
                         break;
                     case Direction.Up:
                         if (ci.NodeCollided != null)
@@ -351,7 +351,7 @@ namespace Crystal_Hunters
                             myLaser = new Rectangle((int)CenterPoint.X - 5, (int)CenterPoint.Y, 10, ci.CollidedWith != null ? 
                                 (int)(ci.CollidedWith.CenterPoint.Y - CenterPoint.Y) - (oneUp ? offset : 0) : (int)(ci.NodeCollided.myPosition.Y - CenterPoint.Y) + offset);
                         else
-                            myLaser = new Rectangle((int)CenterPoint.X, (int)CenterPoint.Y + 16, 10, 16); 
+                            myLaser = new Rectangle((int)CenterPoint.X, (int)CenterPoint.Y, 10, 16); 
                         break;
                     default:
                         break;

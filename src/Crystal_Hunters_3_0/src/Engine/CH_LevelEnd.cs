@@ -39,7 +39,8 @@ namespace Crystal_Hunters
         {
             m_bOpen = bOpen;
             myAnimations.SetAnimation(m_bOpen ? "Opening" : "Closed");
-            Game1.audioManager.Play("Sound_Bank", "LevelEnd_Open");
+            if (m_bOpen)
+                Game1.audioManager.Play("Sound_Bank", "LevelEnd_Open");
         }
         public override bool CollisionReaction(Actor collidingActor)    
         {

@@ -133,7 +133,7 @@ namespace Crystal_Hunters
     private void PlayForward()
     {
       frameX++;
-      if (frameX > current.NumFrames && current.NumRows >= 1 && frameY != (current.NumRows + current.BaseY))
+      if (frameX > current.BaseX + current.NumFrames && current.NumRows >= 1 && frameY != (current.NumRows + current.BaseY))
       {
         frameX = current.BaseX;
         frameY += 1 ;

@@ -211,8 +211,9 @@ namespace Crystal_Hunters
         return;
       }
 
+      if (!partBase.Active)
+        curBolts++;
       partBase.Active = true;
-      curBolts++;
 
       int distRand = (-5 + Utility.Rand.Next(11));
 

@@ -238,7 +238,8 @@ namespace Crystal_Hunters
             if (bSaveDeviceAcquired)
                 return true;
 
-            xboxGamertag = Gamer.SignedInGamers[0].Gamertag;
+            if (Gamer.SignedInGamers.Count > 0)
+                xboxGamertag = Gamer.SignedInGamers[0].Gamertag;
             saveDevice = StorageDevice.EndShowSelector(StorageDevice.BeginShowSelector(null, null));
 
             GameManager.Initialize(0, Content);

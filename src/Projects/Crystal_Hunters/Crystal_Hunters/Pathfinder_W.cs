@@ -23,6 +23,7 @@ namespace Crystal_Hunters
       if (!bIsDead)
       {
         bIsOccupied = true;
+        occupied = true;
         if (myOccupants.Count < 8)
           myOccupants.Add(toOccupy);
         else

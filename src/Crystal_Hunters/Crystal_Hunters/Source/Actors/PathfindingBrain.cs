@@ -258,7 +258,7 @@ namespace Crystal_Hunters
 
                 for (int i = 0; i < currentNode.myNode.myConnections.Count; i++)
                 {
-                    if (!currentNode.myNode.myConnections[i].bIsDead)
+                    if (currentNode.myNode.myConnections[i] != null && !currentNode.myNode.myConnections[i].bIsDead)
                     {
                         alreadyChecked = false;
 
@@ -307,6 +307,7 @@ namespace Crystal_Hunters
                                     if (OpenList[j].myF > newF)
                                     {
                                         OpenList[j].myParent = currentNode;
+                                        OpenList[j].myCost = newCost;
                                         OpenList[j].myF = newF;
                                     }
                                     alreadyChecked = true;
