@@ -88,7 +88,7 @@ namespace Crystal_Hunters.Tests
             GameFixture.Press(Keys.Space);
             GameFixture.RunUntil(() => defender.myState != DefenderState.Normal, 60);
             Assert.Equal(DefenderState.Egg, defender.myState);
-            Microsoft.Xna.Framework.Vector2 basePosition = defender.Position;
+            Vector2 basePosition = defender.Position;
             GameFixture.Update(30);
             GameFixture.Hold(12, Keys.Right);
             Assert.NotEqual(0, defender.Velocity.X);
@@ -114,7 +114,7 @@ namespace Crystal_Hunters.Tests
         public void DirectionalPanelLetsThePlayerCrossOnlyOneWay()
         {
             GameFixture.StartLevel(0, 1);
-            GameManager.Player1.Position = new Microsoft.Xna.Framework.Vector2(9 * 32, 3 * 32);
+            GameManager.Player1.Position = new Vector2(9 * 32, 3 * 32);
             GameManager.Player1.UpdateCollisionRect();
 
             Assert.False(GameFixture.Walk(Keys.Left));
@@ -170,7 +170,7 @@ namespace Crystal_Hunters.Tests
         public void AnEnemyKillsThePlayerAndTheLevelRestarts(int level, string path)
         {
             GameFixture.StartLevel(1, level);
-            Microsoft.Xna.Framework.Vector2 start = GameManager.Player1.Position;
+            Vector2 start = GameManager.Player1.Position;
 
             GameFixture.Walk(path);
             Assert.True(GameFixture.RunUntil(() => GameManager.GameState == GameState.PlayerDeath, 600));
