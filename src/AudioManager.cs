@@ -81,7 +81,7 @@ namespace Crystal_Hunters
             //streaming is for optimization
             if (streaming)
             {
-                wave = new KeyValuePair<string, WaveBank>(safeFileName, new WaveBank(audioEngine, filename, 0, (short)16));
+                wave = new KeyValuePair<string, WaveBank>(safeFileName, new WaveBank(audioEngine, filename, 0, 16));
             }
             else
             {

@@ -163,7 +163,7 @@ namespace Crystal_Hunters
             Vector2 offsetPos = (bInHud) ? (new Vector2(Game1.fontSmall.MeasureString(minutes.ToString() + ":" + secstr + "/" + parmin.ToString() + ":" + parsecstr).X + 8, 0)) : Vector2.Zero;
             SB.DrawString(Game1.fontSmall,
                 minutes.ToString() + ":" + secstr + "/" + parmin.ToString() + ":" + parsecstr,
-                new Vector2((int)posX - offsetPos.X, (int)posY),
+                new Vector2(posX - offsetPos.X, posY),
                 (GameManager.metaManager.IsFastest(currentChapter, currentLevel, bInHud)) ? ((seconds == -1 && minutes == 0) ? Color.White : theColor) : Color.Red
                 ,0,Vector2.Zero,1,SpriteEffects.None,.65f);
         }

@@ -591,7 +591,7 @@ namespace Crystal_Hunters
                                 if ( toMatchTile[i] == ';' )
                                 {
 
-                                    splitValues.Add( int.Parse( toMatchTexture.ToString() ) - 1 );
+                                    splitValues.Add( int.Parse( toMatchTexture ) - 1 );
                                     toMatchTexture = "";
                                     if ( textureToUse != -1 )
                                         CurrentTileMap.AddTile( levelLayoutCounter, layerX++, Content.Load<Texture2D>( "..\\" + Game1.g_ContentDir + "Textures\\Tilesets\\" + textureFileNames[textureToUse] ), splitValues, Color.White, 12 );
@@ -602,13 +602,13 @@ namespace Crystal_Hunters
                                 }
                                 else if ( toMatchTile[i] == ',' )
                                 {
-                                    splitValues.Add( int.Parse( toMatchTexture.ToString() ) - 1 );
+                                    splitValues.Add( int.Parse( toMatchTexture ) - 1 );
                                     toMatchTexture = "";
                                 }
                                 else if ( toMatchTile[i] == '.' )
                                 {
 
-                                    textureToUse = int.Parse( toMatchTexture.ToString() );
+                                    textureToUse = int.Parse( toMatchTexture );
                                     toMatchTexture = "";
 
                                 }
@@ -617,7 +617,7 @@ namespace Crystal_Hunters
                                     toMatchTexture += toMatchTile[i];
                                 }
                             }
-                            splitValues.Add( int.Parse( toMatchTexture.ToString() ) - 1 );
+                            splitValues.Add( int.Parse( toMatchTexture ) - 1 );
                             toMatchTexture = "";
                             if ( textureToUse != -1 )
                                 CurrentTileMap.AddTile( levelLayoutCounter, layerX++, Content.Load<Texture2D>( "..\\" + Game1.g_ContentDir + "Textures\\Tilesets\\" + textureFileNames[textureToUse] ), splitValues, Color.White, 12 );
@@ -640,7 +640,7 @@ namespace Crystal_Hunters
                                 {
                                     if ( toMatchTile[i] == ';' )
                                     {
-                                        CurrentTileMap.SetTileCollision( layerX++, ( toMatchTexture == "1" ) ? true : false );
+                                        CurrentTileMap.SetTileCollision( layerX++, toMatchTexture == "1" );
                                         toMatchTexture = "";
                                     }
                                     else
@@ -648,7 +648,7 @@ namespace Crystal_Hunters
                                         toMatchTexture += toMatchTile[i];
                                     }
                                 }
-                                CurrentTileMap.SetTileCollision( layerX++, ( toMatchTexture == "1" ) ? true : false );
+                                CurrentTileMap.SetTileCollision( layerX++, toMatchTexture == "1" );
                                 toMatchTexture = "";
                                 layerY++;
                             }

@@ -26,7 +26,7 @@ namespace Crystal_Hunters
 
         //Lists
         public List<Chapter> Chapters;
-        List<Texture2D> LevelChests;
+        List<Texture2D> LevelPreviews;
         List<Texture2D> ChapterSummaries;
 
         //Level Select Stuff
@@ -114,13 +114,13 @@ namespace Crystal_Hunters
                         if (l.position_2.X < -l.texture.Width) { l.position_2.X = l.position_1.X + l.texture.Width; }
                     }
 
-                    if ((levelInterp >= (float)currentLevel || Math.Abs(levelInterp - currentLevel) > 5.0f)
+                    if ((levelInterp >= currentLevel || Math.Abs(levelInterp - currentLevel) > 5.0f)
                         && (endOfLine || keyHeld == Direction.None || keyHeld == Direction.Left || keyHeld == Direction.Down))
                     {
                         levelInterp = currentLevel;
                         chapterInterp = currentChapter;
                     }
-                    else if (levelInterp >= (float)currentLevel)
+                    else if (levelInterp >= currentLevel)
                     {
                         if (moveQueue == SelectQueue.NextLevel) { GoToNextLevel(true, false); }
                     }
@@ -149,13 +149,13 @@ namespace Crystal_Hunters
                         if (l.position_2.X > l.texture.Width) { l.position_2.X = l.position_1.X - l.texture.Width; }
                     }
 
-                    if ((levelInterp <= (float)currentLevel || Math.Abs(levelInterp - currentLevel) > 5.0f)
+                    if ((levelInterp <= currentLevel || Math.Abs(levelInterp - currentLevel) > 5.0f)
                         && (endOfLine || keyHeld == Direction.None || keyHeld == Direction.Left || keyHeld == Direction.Down))
                     {
                         levelInterp = currentLevel;
                         chapterInterp = currentChapter;
                     }
-                    else if (levelInterp <= (float)currentLevel)
+                    else if (levelInterp <= currentLevel)
                     {
                         if (moveQueue == SelectQueue.PrevLevel) { GoToPrevLevel(true); }
                     }
@@ -170,7 +170,7 @@ namespace Crystal_Hunters
                 if (currentChapter > chapterInterp)
                 {
                     chapterInterp += (float)gametime.ElapsedGameTime.TotalSeconds * interpSpeed;
-                    if (chapterInterp >= (float)currentChapter)
+                    if (chapterInterp >= currentChapter)
                     {
                         chapterInterp = currentChapter;
                     }
@@ -179,7 +179,7 @@ namespace Crystal_Hunters
                 else
                 {
                     chapterInterp -= (float)gametime.ElapsedGameTime.TotalSeconds * interpSpeed;
-                    if (chapterInterp <= (float)currentChapter)
+                    if (chapterInterp <= currentChapter)
                     {
                         chapterInterp = currentChapter;
                     }
@@ -194,7 +194,7 @@ namespace Crystal_Hunters
                 if (currentChapter > backgroundInterp)
                 {
                     backgroundInterp += (float)gametime.ElapsedGameTime.TotalSeconds * interpSpeed;
-                    if (backgroundInterp >= (float)currentChapter)
+                    if (backgroundInterp >= currentChapter)
                     {
                         backgroundInterp = currentChapter;
                     }
@@ -203,7 +203,7 @@ namespace Crystal_Hunters
                 else
                 {
                     backgroundInterp -= (float)gametime.ElapsedGameTime.TotalSeconds * interpSpeed;
-                    if (backgroundInterp <= (float)currentChapter)
+                    if (backgroundInterp <= currentChapter)
                     {
                         backgroundInterp = currentChapter;
                     }
@@ -280,9 +280,9 @@ namespace Crystal_Hunters
             #region Load Stuff: Common
             lockedPreview = content.Load<Texture2D>(@"..\" + Game1.g_ContentDir + "Textures\\LevelPreviews\\LockedPreview");
 
-            LevelChests = new List<Texture2D>();
+            LevelPreviews = new List<Texture2D>();
             for (int i = 0; i < totalChapterCount; ++i)
-                LevelChests.Add(content.Load<Texture2D>(@"..\" + Game1.g_ContentDir + "Textures\\LevelPreviews\\Level" + (i + 1) + "_Preview"));
+                LevelPreviews.Add(content.Load<Texture2D>(@"..\" + Game1.g_ContentDir + "Textures\\LevelPreviews\\Level" + (i + 1) + "_Preview"));
 
             ChapterSummaries = new List<Texture2D>();
             for (int i = 0; i < extraChapterCount; ++i)
@@ -460,7 +460,7 @@ namespace Crystal_Hunters
             else //Load the default CHAPTERS
             {
                 int readCount = 0;
-                while (File.Exists((@"" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml").Replace('\\', '/')))
+                while (File.Exists((Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml").Replace('\\', '/')))
                 { readCount = LoadChapter(content, (Game1.g_ContentDir + "Scripts\\Chapters\\Chapter" + readCount + ".xml").Replace('\\', '/'), readCount); }
 
                 //Make sure the player can play in a normal game
@@ -470,7 +470,7 @@ namespace Crystal_Hunters
 
             //Last, load all active hard chapters because unlike the rest they don't have to be
             //Literally, unlocked in sequence to be loaded
-            for (int i = 1; File.Exists((@"" + "..\\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml").Replace('\\', '/')); )
+            for (int i = 1; File.Exists(("..\\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml").Replace('\\', '/')); )
             {
                 if (Chapters.Count < 4 + i)
                 { i = LoadChapter(content, (@"..\" + Game1.g_ContentDir + "Scripts\\Chapters\\Chapter_E" + i + ".xml").Replace('\\', '/'), i); }
@@ -681,17 +681,17 @@ namespace Crystal_Hunters
             string saveFilename = "Savegame.xml";
             
             bool saveGameExists = false;
-            bool storageDevice = false;
+            bool gamerSignedIn = false;
 
             foreach (SignedInGamer user_ in Gamer.SignedInGamers)
             {
                 if (user_.Gamertag == Game1.xboxGamertag)
                 {
-                    storageDevice = true;
+                    gamerSignedIn = true;
                 }
             }
 
-            if (!storageDevice) { return; }
+            if (!gamerSignedIn) { return; }
 
 
             if ((Game1.saveDevice != null) && Game1.saveDevice.IsConnected)
@@ -868,7 +868,7 @@ namespace Crystal_Hunters
                         { SB.Draw(lockedPreview, levelPos, new Rectangle(0, 0, 200, 200), Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, Chapters[i].buttonDepth); }
                     else
                     {
-                        SB.Draw(LevelChests[(j%10)], levelPos, new Rectangle(0, 0, 200, 200), Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, Chapters[i].buttonDepth);
+                        SB.Draw(LevelPreviews[(j%10)], levelPos, new Rectangle(0, 0, 200, 200), Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, Chapters[i].buttonDepth);
                         levelPos.X += 52; levelPos.Y += 47;
 
                         SB.Draw(Chapters[i].levels[j].previewImage, levelPos, new Rectangle(0, 0, 96, 73), Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, Chapters[i].buttonDepth + 0.01f);

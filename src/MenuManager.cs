@@ -576,7 +576,7 @@ namespace Crystal_Hunters
 
                                     // Fade the selected crystal slowly
                                     if (CrystalRect[crystal].color.A - 1 < 0)
-                                        CrystalRect[crystal].SetAlpha((byte)0);
+                                        CrystalRect[crystal].SetAlpha(0);
                                     else
                                         CrystalRect[crystal].SetAlpha((byte)(CrystalRect[crystal].color.A - 1));
 
@@ -586,7 +586,7 @@ namespace Crystal_Hunters
                                         if (j != crystal)
                                         {
                                             if (CrystalRect[j].color.A - 10 < 0)
-                                                CrystalRect[j].SetAlpha((byte)0);
+                                                CrystalRect[j].SetAlpha(0);
                                             else
                                                 CrystalRect[j].SetAlpha((byte)(CrystalRect[j].color.A - 10));
                                         }
@@ -900,7 +900,7 @@ namespace Crystal_Hunters
         public static void Draw(SpriteBatch SBHUD)
         {
             Color colorAlpha = Color.Black;
-            colorAlpha.A = (byte)((float)((float)timer / (float)transitionAlphaTime) * 255f);
+            colorAlpha.A = (byte)(timer / transitionAlphaTime * 255f);
 
             switch (MenuState)
             {
@@ -1222,8 +1222,6 @@ namespace Crystal_Hunters
             int widthIncNum = 4;          // Number of width images before wrapping to the bottom
 
 
-            int currentHeightIncNum = 0;    // Height increments tracker
-
             int xVar;           // X location calculator
             int yVar;           // Y location calculator
 
@@ -1302,7 +1300,7 @@ namespace Crystal_Hunters
             SBHUD.End();
             for (int i = 0; i < 4; i++)
             {
-                Game1.alphaeffect.Alpha = (float)((float)CrystalRect[i].color.A / 255f);
+                Game1.alphaeffect.Alpha = CrystalRect[i].color.A / 255f;
 
                 SBHUD.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend,
                     null, Game1.stencilDrawStencils, null, Game1.alphaeffect);

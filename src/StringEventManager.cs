@@ -336,7 +336,7 @@ namespace Crystal_Hunters
             {
                 StringBlurb sb = m_CurrentSBL.GetBlurb();
                 if (LettersPerSecond <= 0) LettersPerSecond = 1.0f;
-                float fMessageTime = (float)sb.Len * (1.0f / LettersPerSecond);
+                float fMessageTime = sb.Len * (1.0f / LettersPerSecond);
                 if (m_WordBubble != null)
                     m_WordBubble.Reuse(sb.Line1, sb.Line2, fMessageTime);
                 else
