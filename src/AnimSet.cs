@@ -56,37 +56,12 @@ namespace Crystal_Hunters
 
   class AnimSet
   {
-    private Delegate_AnimComplete d;
-    public event Delegate_AnimComplete OnAnimComplete
-    {
-      add
-      {
-        Delegate_AnimComplete wasHandler, assumedHandler;
-        do
-        {
-          assumedHandler = d;
-          Delegate_AnimComplete handler = (Delegate_AnimComplete)Delegate.Combine(assumedHandler, value);
-          wasHandler = System.Threading.Interlocked.CompareExchange<Delegate_AnimComplete>(ref d, handler, assumedHandler);
-        }
-        while(wasHandler != assumedHandler);
-      }
-      remove
-      {
-        Delegate_AnimComplete wasHandler, assumedHandler;
-        do
-        {
-          assumedHandler = d;
-          Delegate_AnimComplete handler = (Delegate_AnimComplete)Delegate.Remove(assumedHandler, value);
-          wasHandler = System.Threading.Interlocked.CompareExchange<Delegate_AnimComplete>(ref d, handler, assumedHandler);
-        }
-        while (wasHandler != assumedHandler);
-      }
-    }
+    public event Delegate_AnimComplete OnAnimComplete;
 
     private void RaiseOnAnimComplete()
     {
-      if (d != null)
-        d(current.Name);
+      if (OnAnimComplete != null)
+        OnAnimComplete(current.Name);
     }
 
     public Texture2D Texture;

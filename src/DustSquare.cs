@@ -35,11 +35,11 @@ namespace Crystal_Hunters
             Side = 0;
 
             // create parts
-            int count = (int)50;
+            int count = 50;
 
             for (int i = 0; i < count; i++)
             {
-                EffectPartBase newPart = new EffectPartBase((Effect)this);
+                EffectPartBase newPart = new EffectPartBase(this);
 
                 // wait to add parts until after their constructor is called.
                 newPart.Texture = Game1.sprDust;
@@ -51,7 +51,7 @@ namespace Crystal_Hunters
                 newPart.ColorArray.AddColor(1, 1, 1, 1, 0);
 
                 // add
-                m_Parts.Add((EffectPart)newPart);
+                m_Parts.Add(newPart);
             }
         }
 

@@ -203,8 +203,8 @@ namespace Crystal_Hunters
             Vector2 ImgScale = new Vector2(0,0);
             Vector2 drawPos = new Vector2(0,0);
 
-            ImgScale.X = (float)Dim.X / (float)(Texture.Width);
-            ImgScale.Y = (float)Dim.Y / (float)(Texture.Height);
+            ImgScale.X = Dim.X / Texture.Width;
+            ImgScale.Y = Dim.Y / Texture.Height;
 
             drawPos.X = Pos.X;
             drawPos.Y = Pos.Y + 8;

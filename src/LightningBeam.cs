@@ -48,7 +48,7 @@ namespace Crystal_Hunters
             // core white line particles
             for (int i = 0; i < numChunks; i++)
             {
-                EffectPartBase newp = new EffectPartBase((Effect)this, 0);
+                EffectPartBase newp = new EffectPartBase(this, 0);
                 newp.Texture = Game1.sprLightningBeam;
                 newp.Origin = new Vector2(0, 4);
                 newp.ColorArray.AddColor(0, 1, 1, 1, 1);
@@ -103,7 +103,7 @@ namespace Crystal_Hunters
                 for (int i = 0; i < allPartsCount; i++)
                 {
                     EffectPartBase tocopy = (EffectPartBase)m_Parts[i];
-                    EffectPartBase newp = new EffectPartBase((Effect)this, 0);
+                    EffectPartBase newp = new EffectPartBase(this, 0);
                     newp.Texture = tocopy.Texture;
                     newp.Origin = tocopy.Origin;
                     newp.ColorArray = tocopy.ColorArray;
@@ -126,7 +126,7 @@ namespace Crystal_Hunters
                 EffectPartBase tocopy = (EffectPartBase)m_Parts[i];
                 for (int j = 0; j < numSparksPerParticle; j++)
                 {
-                    EffectPartBase newp = new EffectPartBase((Effect)this, 0);
+                    EffectPartBase newp = new EffectPartBase(this, 0);
                     newp.Texture = Game1.sprElectricSpark;
                     newp.Origin = new Vector2(16, 16);
                     newp.ColorArray = tocopy.ColorArray;
@@ -141,7 +141,7 @@ namespace Crystal_Hunters
                 }
             }
             // simulating nonopaque bg
-            EffectPartBase teal_bg = new EffectPartBase((Effect)this, 9991);
+            EffectPartBase teal_bg = new EffectPartBase(this, 9991);
             teal_bg.Texture = Game1.sprSinglePixel;
             teal_bg.Origin = new Vector2(0, 0);
             teal_bg.ColorArray.AddColor(0, 1, 1, 1, 0.4f);
