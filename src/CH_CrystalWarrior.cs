@@ -35,11 +35,11 @@ namespace Crystal_Hunters
             m_RotValSpeeds = new List<float>();
             m_nNumRots = 5;
 
-            float rotStep = MathHelper.Pi / (float)(m_nNumRots);
+            float rotStep = MathHelper.Pi / m_nNumRots;
             for(int i=0; i<m_nNumRots; ++i) 
             {
-                m_RotVals.Add((float)i * rotStep);
-                float val = (float)(i + 1) - (float)m_nNumRots * 0.5f;
+                m_RotVals.Add(i * rotStep);
+                float val = (i + 1) - m_nNumRots * 0.5f;
                 m_RotValSpeeds.Add(val);
                 if (m_RotValSpeeds[i] == 0)
                     m_RotValSpeeds[i] = 0.1f;
@@ -47,7 +47,7 @@ namespace Crystal_Hunters
 
             m_nNumOrbitGraphics = 4;
             m_OrbitGraphics = new List<OrbitGraphic>();
-            float divAngle = 360.0f/(float)m_nNumOrbitGraphics;
+            float divAngle = 360.0f/m_nNumOrbitGraphics;
             for (int i = 0; i < m_nNumOrbitGraphics; ++i)
             {
                 OrbitGraphic newOrbit = new OrbitGraphic(this, LayerDepth + 0.01f);
@@ -85,7 +85,7 @@ namespace Crystal_Hunters
         {
             for(int i=0; i<m_nNumRots; ++i) 
             {
-                m_RotVals[i] += m_RotValSpeeds[i] * ((float)gametime.ElapsedGameTime.Milliseconds * 0.001f);
+                m_RotVals[i] += m_RotValSpeeds[i] * (gametime.ElapsedGameTime.Milliseconds * 0.001f);
 
                 if (m_RotVals[i] > 2.0f * MathHelper.Pi)
                     m_RotVals[i] -= 2.0f * MathHelper.Pi;
@@ -320,7 +320,7 @@ namespace Crystal_Hunters
                     float cos = (float)Math.Cos(val);
                     Vector2 offset = new Vector2(width*0.5f + cos*rad, height*0.5f + sin*rad);
 
-                    float per = (float)j/(float)m_Trail.Count * 0.8f;
+                    float per = (float)j/m_Trail.Count * 0.8f;
                     Rectangle trailRect;
                     trailRect = new Rectangle((int)m_Trail[j].X, (int)m_Trail[j].Y + 8, (int)(width * per), (int)(height * per));
 

@@ -217,16 +217,16 @@ namespace Crystal_Hunters
                 switch (facingDir)
                 {
                     case Direction.Up:
-                        laserImpact.Pos = new Vector2(CenterPoint.X, (float)myLaser.Top);
+                        laserImpact.Pos = new Vector2(CenterPoint.X, myLaser.Top);
                         break;
                     case Direction.Right:
-                        laserImpact.Pos = new Vector2((float)myLaser.Right, CenterPoint.Y);
+                        laserImpact.Pos = new Vector2(myLaser.Right, CenterPoint.Y);
                         break;
                     case Direction.Down:
-                        laserImpact.Pos = new Vector2(CenterPoint.X, (float)myLaser.Bottom);
+                        laserImpact.Pos = new Vector2(CenterPoint.X, myLaser.Bottom);
                         break;
                     case Direction.Left:
-                        laserImpact.Pos = new Vector2((float)myLaser.Left, CenterPoint.Y);
+                        laserImpact.Pos = new Vector2(myLaser.Left, CenterPoint.Y);
                         break;
                 }
             }

@@ -67,7 +67,7 @@ namespace Crystal_Hunters
             }
             if (mySwitchObject == null)
             {
-                mySwitchObject = (CH_Object)GameManager.ObjectManager.GetObjectByName(objectName);
+                mySwitchObject = GameManager.ObjectManager.GetObjectByName(objectName);
             }
             base.Update(gametime);
         }
