@@ -77,7 +77,7 @@ namespace Crystal_Hunters
             newNode.isChecked = false;
 
             //position it at its spot in the mesh
-            newNode.myPosition = new Vector2((float)(nodeX * nodeSize), (float)(nodeY * nodeSize));
+            newNode.myPosition = new Vector2(nodeX * nodeSize, nodeY * nodeSize);
 
             //go to its surrounding nodes and AND then back to it
             ProcessNeighbors(newNode);

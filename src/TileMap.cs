@@ -158,7 +158,7 @@ namespace Crystal_Hunters
                 }
             }
 
-            TileData[depth][index] = new Tile(texture, rectangles[0], (float)depth, color, (texture != null ? true : false));
+            TileData[depth][index] = new Tile(texture, rectangles[0], depth, color, texture != null);
 
             TileData[depth][index].DefineAnimations(rectangles, frameRate);
         }
