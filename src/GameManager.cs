@@ -93,7 +93,7 @@ namespace Crystal_Hunters
                 case GameState.PreGameHold:
                 case GameState.MainMenu:
                     if ( MenuManager.MenuState != MenuState.Transition )
-                        Game1.audioManager.PlayLevelMusic( 5 );
+                        Game1.audioManager.PlayLevelMusic( (int)CHAPTERS.TECH_DEMO );
                     MenuManager.Update( gametime );
                     break;
                 case GameState.Paused:
@@ -274,7 +274,7 @@ namespace Crystal_Hunters
                             MenuManager.MenuState = MenuState.EndGameCredits;
                             // Unlock this chapter
                             CH_AchievementManager.UnlockChapterAchievement( mainLevelManager.currentChapter );
-                            Game1.audioManager.PlayLevelMusic( 6 );
+                            Game1.audioManager.PlayLevelMusic( (int)CHAPTERS.EPILOGUE );
                             MenuManager.currentCreditsImage = 0;
                         }
                         else
@@ -358,7 +358,7 @@ namespace Crystal_Hunters
 
             // Draw current time
             Level tempLevel = mainLevelManager.GetCurrentLevelData();
-            tempLevel.metaData.DrawTime( 800, 6, mainLevelManager.currentChapter, mainLevelManager.currentLevel, SB, false, Color.White, true );
+            tempLevel.metaData.DrawTime( Game1.ScreenRect.Width, 6, mainLevelManager.currentChapter, mainLevelManager.currentLevel, SB, false, Color.White, true );
         }
 
         public static void DrawLevelSummary( SpriteBatch SB )

@@ -862,7 +862,7 @@ namespace Crystal_Hunters
                 {
                     Vector2 levelPos = new Vector2();
                     levelPos.X = 350 * (j - levelInterp) + 300;
-                    levelPos.Y = 600 * (i - chapterInterp) + 200;
+                    levelPos.Y = Game1.ScreenRect.Height * (i - chapterInterp) + 200;
 
                     if (Chapters[i].levels[j].locked)
                         { SB.Draw(lockedPreview, levelPos, new Rectangle(0, 0, 200, 200), Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, Chapters[i].buttonDepth); }

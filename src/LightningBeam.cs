@@ -148,7 +148,7 @@ namespace Crystal_Hunters
             teal_bg.ColorArray.AddColor(.1f, 1, 1, 1, .6f);
             teal_bg.ColorArray.AddColor(1 , 0, 1, 1, 0);
             teal_bg.Pos = Vector2.Zero;
-            teal_bg.Dim = new Vector2(800, 600);
+            teal_bg.Dim = new Vector2(Game1.ScreenRect.Width, Game1.ScreenRect.Height);
             m_Parts.Add(teal_bg);
 
             numActiveParticles = m_Parts.Count;

@@ -359,7 +359,7 @@ namespace Crystal_Hunters
                             {
                                 GameManager.mainLevelManager.LockInterps();
                                 GameManager.GameState = GameState.MainMenu;
-                                Game1.audioManager.PlayLevelMusic(4);
+                                Game1.audioManager.PlayLevelMusic((int)CHAPTERS.CHAPTER_FOUR);
                                 MenuState = MenuState.LevelSelect;
                                 timer = 0;
 
@@ -1018,7 +1018,7 @@ namespace Crystal_Hunters
 
         public static void DrawExtrasMenu(SpriteBatch SBHUD)
         {
-            SBHUD.Draw(Game1.sprExtrasBanner, new Rectangle(0, 360, 800, 240), null, Color.White, 0f, Vector2.Zero, SpriteEffects.None, .9f);
+            SBHUD.Draw(Game1.sprExtrasBanner, new Rectangle(0, 360, Game1.ScreenRect.Width, 240), null, Color.White, 0f, Vector2.Zero, SpriteEffects.None, .9f);
 
             switch( currentMenuItem)
             {
@@ -1274,8 +1274,8 @@ namespace Crystal_Hunters
             if (currentGalleryItem != -1)
             {
                 Texture2D gallery = galleryPictures[currentGalleryItem - 1];
-                int gWidth = (800 - gallery.Width) / 2;
-                int gHeight = (600 - gallery.Height) / 2;
+                int gWidth = (Game1.ScreenRect.Width - gallery.Width) / 2;
+                int gHeight = (Game1.ScreenRect.Height - gallery.Height) / 2;
                 SB.Draw(gallery, new Rectangle(gWidth, gHeight, gallery.Width, gallery.Height), null, Color.White, 0f, Vector2.Zero, SpriteEffects.None, 1f);
             }
         }

@@ -57,8 +57,8 @@ namespace Crystal_Hunters
             framePart.AgeMax = 0.5f;
             m_Parts.Add(framePart);
             float offset = 20;
-            frameStartPos = new Vector2(offset + (framePart.Origin.X * 1.8f), 600.0f - offset - 30);
-            frameEndPos = new Vector2(offset + (framePart.Origin.X), 600.0f - offset - (framePart.Origin.Y));
+            frameStartPos = new Vector2(offset + (framePart.Origin.X * 1.8f), Game1.ScreenRect.Height - offset - 30);
+            frameEndPos = new Vector2(offset + (framePart.Origin.X), Game1.ScreenRect.Height - offset - (framePart.Origin.Y));
             frameStartDim = new Vector2(0, 0);
 
             frameEndDim = new Vector2(framePart.Origin.X * 2.0f, framePart.Origin.Y * 2.0f);
