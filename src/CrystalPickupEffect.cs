@@ -69,7 +69,7 @@ namespace Crystal_Hunters
             }
             int v = -5 + Utility.Rand.Next(11);
             myPart.Rot = 0.0f;
-            float myRot =  Utility.RandFloat(0.0f, 6.2831855f);
+            float myRot =  Utility.RandFloat(0.0f, MathHelper.TwoPi);
             float myX = (float)Math.Cos(myRot);
             float myY = (float)Math.Sin(myRot);
             myPart.Pos = Pos + new Vector2(v, v);

@@ -101,7 +101,7 @@ namespace Crystal_Hunters
             float dimVel = Utility.RandFloat(5.0f, 50.0f);
             myPart.DimVel = new Vector2(dimVel, dimVel);
             myPart.DimMax = new Vector2(32.0f, 32.0f);
-            myPart.Rot = Utility.RandFloat(0.0f, 6.2831855f);
+            myPart.Rot = Utility.RandFloat(0.0f, MathHelper.TwoPi);
             myPart.RotVel = Utility.RandFloat(MathHelper.PiOver4, 3.0f * MathHelper.PiOver4);
         }
         public override void Update(float dt)

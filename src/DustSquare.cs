@@ -96,7 +96,7 @@ namespace Crystal_Hunters
             castpart.DimVel = new Vector2(growth, growth);
             castpart.DimMax = new Vector2(32, 32);
 
-            castpart.Rot = Utility.RandFloat(0.0f, 6.2831855f);
+            castpart.Rot = Utility.RandFloat(0.0f, MathHelper.TwoPi);
             castpart.RotVel = Utility.RandFloat(
                 -0.3f * 3.141593f,
                 0.3f * 3.141593f);
